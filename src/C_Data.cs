@@ -179,6 +179,8 @@ public class C_Data : MonoBehaviour
         NoAds = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool("NoAds", false);
         // Assigned to the field, not the property, so loading does not re-save it.
         lobbyCount = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("LobbyCount", 0);
+        // Likewise, so loading does not rerun the love-letter achievement checks.
+        heartCount = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("HeartCount", 0);
 
         score1000 = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool("score1000", false);
         score3000 = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool("score3000", false);

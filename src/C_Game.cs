@@ -380,8 +380,10 @@ public class C_Game : MonoBehaviour
         // Score is reset only after it has been copied into the popup text.
         ClearData();
 
-        // Set before the popup so a pause from here on does not save this board for resume.
+        // Set before the popup so a pause from here on does not save this board for resume, and the
+        // next launch does not reopen a board saved at an earlier pause.
         gameState = Enum.Game.GameOver;
+        C_Data.instance.InGame = false;
 
         yield return new WaitForSeconds(0.5f);
 

@@ -112,13 +112,13 @@ public class UI_Game : MonoBehaviour
 
 	void Update()
 	{
-		// Escape is handled only when the platform reports iPhone. GetKey is true on every frame
+		// The back key exists on Android, the platform of this build. GetKey is true on every frame
 		// the key is held, so this runs repeatedly while it is held.
-		if (Application.platform == RuntimePlatform.IPhonePlayer && Input.GetKey(KeyCode.Escape))
+		if (Application.platform == RuntimePlatform.Android && Input.GetKey(KeyCode.Escape))
 			{
 				if (pausePopup.activeSelf)
 				{
-					pausePopup.SetActive(false);
+					B_Resume();
 				}
 				else
 				{
@@ -410,7 +410,7 @@ public class UI_Game : MonoBehaviour
 
 				if (C_Game.instance.CheckGameOver())
 				{
-					StartCoroutine(C_Game.instance.GameOver());
+					C_Game.instance.gameOverCoroutine = StartCoroutine(C_Game.instance.GameOver());
 				}
 			}
 			else
