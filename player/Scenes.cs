@@ -120,6 +120,7 @@ public static class Scenes
             tile.portraitBackground = Make<Image>("PortraitBackground", tile.transform);
             tile.portrait = Make<Image>("Portrait", tile.transform);
             tile.heartParticle = Make<ParticleSystem>("HeartParticle", tile.transform);
+            tile.heartParticle.gameObject.SetActive(false);
             tile.sparkle = Make<ParticleSystem>("Sparkle", tile.transform);
         }
 

@@ -203,19 +203,13 @@ namespace UnityEngine
         ParticleSystemShapeType shapeType;
         List<Particle> particles = new List<Particle>();
 
-        public bool isPlaying { get; private set; }
         public MainModule main => new MainModule { system = this };
         public ShapeModule shape => new ShapeModule { system = this };
 
-        public void Play()
-        {
-            isPlaying = true;
-            particles.AddRange(new Particle[Burst]);
-        }
+        public void Play() => particles.AddRange(new Particle[Burst]);
 
         public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
         {
-            isPlaying = false;
             if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) particles.Clear();
         }
 
