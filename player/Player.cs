@@ -25,11 +25,15 @@ public static class Player
         Engine.Load("01. Load");
     }
 
-    /// <summary>Runs frames until no start, wait or tween is pending.</summary>
+    /// <summary>Runs frames until no start, wait or tween is pending, or until a popup opens.</summary>
     public static void Settle()
     {
+        var open = Scenes.popups.Where(p => p.activeInHierarchy).ToList();
         for (int i = 0; i < MaxFrames && Engine.busy && !Engine.paused && !Engine.quit; i++)
+        {
             Engine.Frame();
+            if (Scenes.popups.Any(p => p.activeInHierarchy && !open.Contains(p))) break;
+        }
     }
 
     /// <summary>Carries out one typed command, then settles.</summary>
@@ -77,10 +81,10 @@ public static class Player
         Console.WriteLine("no button " + name);
     }
 
-    /// <summary>The scene, the board, every active text and the open popups.</summary>
+    /// <summary>The scene and screen size, the board, every active text and the open popups.</summary>
     public static string Screen()
     {
-        var s = new StringBuilder("== " + Engine.sceneName + " ==\n");
+        var s = new StringBuilder("== " + Engine.sceneName + " == " + UnityEngine.Screen.width + "x" + UnityEngine.Screen.height + "\n");
         var board = Engine.Live<C_Game>().FirstOrDefault();
         if (board != null && board.tileList.Count == Value.MAX_TILE)
             for (int row = 0; row < 5; row++)

@@ -163,17 +163,25 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip) => Debug.Log("sound: " + clip.name);
 
-        public void Stop() => isPlaying = paused = false;
+        public void Stop()
+        {
+            if (isPlaying || paused) Debug.Log("music: stopped");
+            isPlaying = paused = false;
+        }
 
         public void Pause()
         {
-            paused = isPlaying;
+            if (!isPlaying) return;
+            Debug.Log("music: paused");
+            paused = true;
             isPlaying = false;
         }
 
         public void UnPause()
         {
-            isPlaying |= paused;
+            if (!paused) return;
+            Debug.Log("music: resumed");
+            isPlaying = true;
             paused = false;
         }
     }

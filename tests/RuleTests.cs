@@ -119,7 +119,7 @@ public class RuleTests
 
         launch.Run("B_BACK_NO");
         Assert.True(Engine.quit);
-        launch.Relaunch();
+        launch.Relaunch().Run("");
         Assert.Equal("04. Game", Engine.sceneName);
         Assert.Equal(board, Board);
     }
