@@ -48,7 +48,7 @@ public static class Player
                 var field = Engine.Live<InputField>().FirstOrDefault();
                 if (field != null) field.text = arg;
                 break;
-            case "escape": Engine.Press(KeyCode.Escape); break;
+            case "escape": Engine.Press(KeyCode.Escape, arg == "" ? 1 : int.Parse(arg)); break;
             case "pause": Engine.Pause(true); break;
             case "resume": Engine.Pause(false); break;
             case "wait":

@@ -101,7 +101,7 @@ public class C_AD : MonoBehaviour
 
     void onFailedAction(GoogleMobileAdBanner banner)
     {
-        banner.OnOpenedAction -= onFailedAction;
+        banner.OnFailedLoadingAction -= onFailedAction;
     }
 
     /// <summary>

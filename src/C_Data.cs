@@ -230,9 +230,6 @@ public class C_Data : MonoBehaviour
 
     private void OnApplicationPause(bool pause)
     {
-        // Flushes prefs on every pause and resume, before the board is saved.
-        CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.Save();
-
         // Only a running game is saved for resume; a finished game is left so the next launch does
         // not reopen it.
         if (pause && currentScene == Enum.Scene.Game && C_Game.instance.gameState != Enum.Game.GameOver)
@@ -240,5 +237,8 @@ public class C_Data : MonoBehaviour
             InGame = true;
             SaveTileData();
         }
+
+        // Flushes prefs on every pause and resume, after the board is saved.
+        CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.Save();
     }
 }

@@ -32,6 +32,10 @@ public class C_Game : MonoBehaviour
 
     private void Start()
     {
+        // Set before InitTile starts: InitTile sets ShowEffect first and keeps it during its waits,
+        // so the state ends as InitTile leaves it.
+        gameState = Enum.Game.Gaming;
+
         StartCoroutine(InitTile());
 
         C_Sound.instance.RealStopMusic();
@@ -50,10 +54,6 @@ public class C_Game : MonoBehaviour
             Percent.CrossMarketingManager.showAds();
         }
 
-        // Set right after InitTile starts, but InitTile sets ShowEffect first and keeps it during
-        // its waits, so the state ends as InitTile leaves it.
-        gameState = Enum.Game.Gaming;
-
         C_Data.instance.currentScene = Enum.Scene.Game;
     }
     /// <summary>
@@ -64,9 +64,8 @@ public class C_Game : MonoBehaviour
     {
         gameState = Enum.Game.ShowEffect;
 
-        // Zero-filled, so index 0 reads as already chosen by IndexOf; tile 0 can never be picked
-        // as a start tile.
-        int[] randomList = new int[7];
+        // Filled with -1, so no tile reads as already chosen by IndexOf before it is drawn.
+        int[] randomList = new int[7] { -1, -1, -1, -1, -1, -1, -1 };
 
         //무조건 한번은 초기화
         foreach (Transform t in tiles.transform)
@@ -178,7 +177,7 @@ public class C_Game : MonoBehaviour
         count = 0;
 
         // Callers must fill emptyTileList beforehand; the loop removes a cell from it each time a
-        // tile is undone.
+        // tile is placed or undone.
         emptyTileLength = emptyTileList.Count;
 
         countGameOverCount = 0;
@@ -252,9 +251,11 @@ public class C_Game : MonoBehaviour
                 continue;
             }
 
+            emptyTileList.Remove(emptyTileList[i]);
+
             count++;
 
-            if (count == number)
+            if (count == number || emptyTileList.Count == 0)
             {
                 break;
             }

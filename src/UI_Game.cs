@@ -112,9 +112,9 @@ public class UI_Game : MonoBehaviour
 
 	void Update()
 	{
-		// The back key exists on Android, the platform of this build. GetKey is true on every frame
-		// the key is held, so this runs repeatedly while it is held.
-		if (Application.platform == RuntimePlatform.Android && Input.GetKey(KeyCode.Escape))
+		// The back key exists on Android, the platform of this build. GetKeyDown is true only on the
+		// frame the key goes down, so holding it runs this once.
+		if (Application.platform == RuntimePlatform.Android && Input.GetKeyDown(KeyCode.Escape))
 			{
 				if (pausePopup.activeSelf)
 				{
@@ -675,7 +675,7 @@ public class UI_Game : MonoBehaviour
 
 		imageByte = tex.EncodeToJPG();
 
-		// OnImageSaved is subscribed again on every capture.
+		// OnImageSaved is subscribed for this capture and unsubscribes itself when the result comes.
 		UM_Camera.Instance.OnImageSaved += OnImageSaved;
 		UM_Camera.Instance.SaveScreenshotToGallery();
 
@@ -688,6 +688,8 @@ public class UI_Game : MonoBehaviour
 	/// </summary>
 	void OnImageSaved(UM_ImageSaveResult result)
 	{
+		UM_Camera.Instance.OnImageSaved -= OnImageSaved;
+
 		if (result.IsSucceeded)
 		{
 			DestroyImmediate(tex);

@@ -11,7 +11,6 @@ public class GoogleMobileAdBanner
 {
     public readonly int id;
     public Action<GoogleMobileAdBanner> OnFailedLoadingAction;
-    public Action<GoogleMobileAdBanner> OnOpenedAction;
 
     public GoogleMobileAdBanner(int id) { this.id = id; }
 }

@@ -77,8 +77,10 @@ namespace UnityEngine
     public static class Input
     {
         internal static KeyCode? held;
+        internal static int downFrame;
 
-        public static bool GetKey(KeyCode key) => held == key;
+        /// <summary>True only on the first frame the key is held.</summary>
+        public static bool GetKeyDown(KeyCode key) => held == key && Time.frameCount == downFrame;
     }
 
     public static class SystemInfo

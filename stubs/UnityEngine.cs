@@ -236,11 +236,12 @@ namespace UnityEngine
             if (quitRequested) Quit();
         }
 
-        /// <summary>The back key or another key held for one frame.</summary>
-        public static void Press(KeyCode key)
+        /// <summary>The back key or another key held for a number of frames, one by default.</summary>
+        public static void Press(KeyCode key, int frames = 1)
         {
             Input.held = key;
-            Frame();
+            Input.downFrame = Time.frameCount + 1;
+            for (int i = 0; i < frames; i++) Frame();
             Input.held = null;
         }
 

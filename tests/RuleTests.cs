@@ -44,6 +44,15 @@ public class RuleTests
         C_Game.instance.AddTile(1);
         Assert.Equal((2, 0), (Board[11], Board[12]));
         Assert.False(C_Game.instance.CheckGameOver());
+
+        // Each of the three empty cells keeps a pair above and below it: two new tiles always fit.
+        for (int i = 0; i < 10; i++)
+        {
+            SetBoard("64 64 64 64 64  64 8 16 32 64  4 0 0 0 2  64 8 16 32 64  64 64 64 64 64");
+            C_Game.instance.emptyTileList = C_Game.instance.tileList.Where(t => t.GetNumber() == 0).ToList();
+            C_Game.instance.AddTile(2);
+            Assert.Equal(1, Board.Count(n => n == 0));
+        }
     }
 
     [Fact]
@@ -109,8 +118,11 @@ public class RuleTests
         launch.Run("B_BACK_YES");
         Assert.False(Open(UI_Game.instance.BackKey));
 
-        launch.Run("B_Pause", "escape");
+        // Held for two frames: the pause popup closes and the quit prompt stays shut.
+        launch.Run("B_Pause", "escape 2");
         Assert.False(Open(UI_Game.instance.pausePopup));
+        Assert.False(Open(UI_Game.instance.BackKey));
+        Assert.False(Open(UI_Game.instance.alphaBackground.gameObject));
         Assert.Equal(1, Time.timeScale);
         SetBoard(Around(2, 0, 2, 0));
         launch.Run("B_Tile 12");
