@@ -29,9 +29,9 @@ public class C_AD : MonoBehaviour
 
     private void InitInterstitial()
     {
-        GoogleMobileAd.OnInterstitialLoaded += OnInterstisialsLoaded;
-        GoogleMobileAd.OnInterstitialOpened += OnInterstisialsOpen;
-        GoogleMobileAd.OnInterstitialClosed += OnInterstisialsClosed;
+        GoogleMobileAd.OnInterstitialLoaded += OnInterstitialLoaded;
+        GoogleMobileAd.OnInterstitialOpened += OnInterstitialOpened;
+        GoogleMobileAd.OnInterstitialClosed += OnInterstitialClosed;
 
         GoogleMobileAd.LoadInterstitialAd();
     }
@@ -56,7 +56,7 @@ public class C_AD : MonoBehaviour
     /// Restores time and music paused for the ad, then preloads the next interstitial so the next
     /// show has one ready.
     /// </summary>
-    private void OnInterstisialsClosed()
+    private void OnInterstitialClosed()
     {
         //광고 종료시
         Time.timeScale = 1f;
@@ -66,18 +66,18 @@ public class C_AD : MonoBehaviour
         GoogleMobileAd.LoadInterstitialAd();
     }
 
-    private void OnInterstisialsOpen()
+    private void OnInterstitialOpened()
     {
         //광고 오픈시
     }
 
-    private void OnInterstisialsLoaded()
+    private void OnInterstitialLoaded()
     {
         //광고 로드시
     }
 
     /// <summary>
-    /// Music is paused here and resumed in OnInterstisialsClosed.
+    /// Music is paused here and resumed in OnInterstitialClosed.
     /// </summary>
     public void ShowInterstitialAd()
     {
