@@ -36,7 +36,7 @@ public static class Value {
     public static string GPGS_SCORE3000 = "score3000";
     public static string GPGS_SCORE5000 = "score5000";
     public static string GPGS_SCORE7000 = "score7000";
-    public static string GGPGS_SCORE10000 = "score10000";
+    public static string GPGS_SCORE10000 = "score10000";
 
     public static string GPGS_ChangeName = "ChangeName";
     
