@@ -303,27 +303,27 @@ public class Tile : MonoBehaviour {
     /// the first match wins. With no matching pair it returns false and leaves hitCount unchanged.
     /// </summary>
     public bool CheckTile() {
-        bool noRule = false;
+        bool canMerge = false;
 
         // All four equal: hitCount is 4 regardless of the C_Data flags.
         if (leftNumber == topNumber && topNumber == rightNumber && rightNumber == bottomNumber && leftNumber != 0) {
             hitCount = 4;
-            noRule = true;
+            canMerge = true;
         }else if (leftNumber == topNumber && leftNumber != 0) {
-            noRule = CompareNumber(ref rightNumber, ref bottomNumber, ref topNumber, ref rightIndex, ref bottomIndex);
+            canMerge = CompareNumber(ref rightNumber, ref bottomNumber, ref topNumber, ref rightIndex, ref bottomIndex);
         } else if (leftNumber == rightNumber && leftNumber != 0) {
-            noRule = CompareNumber(ref topNumber, ref bottomNumber, ref rightNumber, ref topIndex, ref bottomIndex);
+            canMerge = CompareNumber(ref topNumber, ref bottomNumber, ref rightNumber, ref topIndex, ref bottomIndex);
         } else if (leftNumber == bottomNumber && leftNumber != 0) {
-            noRule = CompareNumber(ref topNumber, ref rightNumber, ref bottomNumber, ref topIndex, ref rightIndex);
+            canMerge = CompareNumber(ref topNumber, ref rightNumber, ref bottomNumber, ref topIndex, ref rightIndex);
         } else if (topNumber == rightNumber && topNumber != 0) {
-            noRule = CompareNumber(ref leftNumber, ref bottomNumber, ref rightNumber, ref leftIndex, ref bottomIndex);
+            canMerge = CompareNumber(ref leftNumber, ref bottomNumber, ref rightNumber, ref leftIndex, ref bottomIndex);
         } else if (topNumber == bottomNumber && topNumber != 0) {
-            noRule = CompareNumber(ref leftNumber, ref rightNumber, ref bottomNumber, ref leftIndex, ref rightIndex);
+            canMerge = CompareNumber(ref leftNumber, ref rightNumber, ref bottomNumber, ref leftIndex, ref rightIndex);
         } else if (rightNumber == bottomNumber && rightNumber != 0) {
-            noRule = CompareNumber(ref leftNumber, ref topNumber, ref bottomNumber, ref leftIndex, ref topIndex);
+            canMerge = CompareNumber(ref leftNumber, ref topNumber, ref bottomNumber, ref leftIndex, ref topIndex);
         }
 
-        return noRule;
+        return canMerge;
     }
 
     /// <summary>
@@ -332,27 +332,27 @@ public class Tile : MonoBehaviour {
     /// disabled flag returns false and changes nothing.
     /// </summary>
     bool CompareNumber(ref int aNumber, ref int bNumber, ref int cNumber, ref int aIndex, ref int bIndex) {
-        bool noRule = true;
+        bool canMerge = true;
 
         if (aNumber == bNumber && aNumber != 0) {
-            noRule = C_Data.instance.crossCheck;
-            if (noRule) {
+            canMerge = C_Data.instance.crossCheck;
+            if (canMerge) {
                 hitCount = 4;
                 crossCheck = true;
             }
             
         } else if (cNumber == bNumber && bNumber != aNumber) {
-            noRule = C_Data.instance.thirdTileAddTest;
+            canMerge = C_Data.instance.thirdTileAddTest;
 
-            if (noRule) {
+            if (canMerge) {
                 hitCount = 3;
                 aIndex = -1;
                 aNumber = 0;
             }
 
         } else if (cNumber == aNumber) {
-            noRule = C_Data.instance.thirdTileAddTest;
-            if (noRule) {
+            canMerge = C_Data.instance.thirdTileAddTest;
+            if (canMerge) {
                 hitCount = 3;
                 bIndex = -1;
                 bNumber = 0;
@@ -367,7 +367,7 @@ public class Tile : MonoBehaviour {
             bNumber = 0;
         }
 
-        return noRule;
+        return canMerge;
     }
 
     /// <summary>
