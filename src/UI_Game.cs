@@ -64,7 +64,7 @@ public class UI_Game : MonoBehaviour
 	/// <summary>
 	/// This is the full length of the heart sequence that CheckSum waits out before spawning tiles.
 	/// </summary>
-	WaitForSeconds someMoreTime = new WaitForSeconds(Value.TILE_MAKE_SPEED + Value.TILE_LOVE_SHOW_TIME + 0.1f + 0.2f + 1.5f);
+	WaitForSeconds heartEffectTime = new WaitForSeconds(Value.TILE_MAKE_SPEED + Value.TILE_LOVE_SHOW_TIME + 0.1f + 0.2f + 1.5f);
 	WaitForSeconds failTime = new WaitForSeconds(Value.TILE_FAIL_EFFECT_SPEED);
 
 	public GameObject tutorial;
@@ -225,11 +225,7 @@ public class UI_Game : MonoBehaviour
 		{
 			C_Game.instance.tileList[i].ShootRay();
 
-			bool checkTileSuccess = false;
-
-			checkTileSuccess = C_Game.instance.tileList[i].CheckTile();
-
-			if (checkTileSuccess == true)
+			if (C_Game.instance.tileList[i].CheckTile())
 			{
 				C_Sound.instance.PlaySuccess();
 
@@ -393,7 +389,7 @@ public class UI_Game : MonoBehaviour
 				// scoring waits for the whole heart sequence before new tiles spawn.
 				if (C_Game.instance.gameState == Enum.Game.heartEffect)
 				{
-					yield return someMoreTime;
+					yield return heartEffectTime;
 				}
 
 				// sumHitCount is zeroed right after use, so each tap spawns tiles only for its own
