@@ -213,9 +213,7 @@ public class C_Game : MonoBehaviour
 
                 if (emptyTileList.Count != 0)
                 {
-                    int n = Random.Range(0, emptyTileList.Count);
-                    Tile temp = emptyTileList[n];
-                    temp.SetNumber(2, false);
+                    emptyTileList[Random.Range(0, emptyTileList.Count)].SetNumber(2, false);
                 }
 
                 break;
@@ -359,7 +357,6 @@ public class C_Game : MonoBehaviour
 
         //남은 빈타일들 다른 스프라이트로 바꾸기
         List<Tile> emptyTileList = new List<Tile>();
-        emptyTileList.Clear();
 
         foreach (Tile tile in tileList)
         {
